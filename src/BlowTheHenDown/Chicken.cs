@@ -111,9 +111,9 @@ namespace BlowTheHenDown
             }
 
             if (updateSpeed)
-                animator.SetFloat("Speed", m_pickable.state == PickState.NONE ? speed : 0);
+                animator.SetFloat("Speed", m_pickable.state == PickState.grounded ? speed : 0);
 
-            animator.SetBool("Grounded", m_pickable.state == PickState.NONE || m_pickable.state == PickState.picked);
+            animator.SetBool("Grounded", m_pickable.state == PickState.grounded || m_pickable.state == PickState.picked);
 
             // Keeps falling below zero; DropEgg only checks that it is <= 0.
             coolDownTimer -= Time.deltaTime;
@@ -123,7 +123,7 @@ namespace BlowTheHenDown
         {
             // Idle tricks play only when the hen is free and nearly still, with a 1% chance each
             // physics step.
-            if (m_pickable.state == PickState.NONE && speed < 0.01f && Random.Range(0f, 1f) < 0.01f)
+            if (m_pickable.state == PickState.grounded && speed < 0.01f && Random.Range(0f, 1f) < 0.01f)
             {
                 RandomIdleAnimation(animator, idleAnimations);
             }
@@ -189,7 +189,7 @@ namespace BlowTheHenDown
         /// </summary>
         public void DropEgg()
         {
-            if (coolDownTimer <= 0 && m_pickable.isPickable && m_pickable.state == PickState.NONE)
+            if (coolDownTimer <= 0 && m_pickable.isPickable && m_pickable.state == PickState.grounded)
             {
                 Vector3 pos = transform.position - transform.forward * 0.3f;
                 Quaternion rot = Quaternion.AngleAxis(Random.Range(-180, 180), Vector3.up);
