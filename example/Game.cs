@@ -142,7 +142,7 @@ public static class Game
     static System.Collections.Generic.List<AudioClip> Clips(params string[] names) =>
         names.Select(name => AudioClip.Create(name, 88200, 1, 44100, false)).ToList();
 
-    static T Pickable<T>(GameObject item, float height) where T : Pickable
+    static T MakePickable<T>(GameObject item, float height) where T : Pickable
     {
         item.layer = PickLayer;
         var pickable = item.AddComponent<T>();
@@ -179,7 +179,7 @@ public static class Game
         spawner.randomizeRotation = true;
         egg.AddComponent<MeshRenderer>();
         Box(egg, 0.15f, Vector3.one * 0.3f);
-        var henPickable = Pickable<Pickable>(hen, 0.5f);
+        var henPickable = MakePickable<Pickable>(hen, 0.5f);
         henPickable.meshToHighlight = hen.AddComponent<MeshRenderer>();
         henPickable.meshToHighlight.material = new Material("Feathers");
         henPickable.highlightMaterial = highlight;
@@ -291,7 +291,7 @@ public static class Game
         }
         foreach (var (x, z) in new[] { (-1f, -1.8f), (0f, -1.5f), (1f, -1.8f), (-0.8f, -2.8f), (0.8f, -2.8f) })
             UnityEngine.Object.Instantiate(hen, new Vector3(x, 0, z), Quaternion.identity).name = "Hen";
-        var bomb = Pickable<Bomb>(Make("Bomb", ship, 1.8f, 0, -3.2f), 0.4f);
+        var bomb = MakePickable<Bomb>(Make("Bomb", ship, 1.8f, 0, -3.2f), 0.4f);
         bomb.explosionPrefab = explosion.transform;
         var cannonBody = Make("Cannon", ship, -2.5f, 0, -3);
         cannonBody.layer = PlaceLayer;

@@ -186,7 +186,7 @@ namespace UnityEngine
 
         void Begin(AudioClip started)
         {
-            Console.WriteLine($"[sound] {gameObject.name}: {started.name}");
+            Console.WriteLine($"[sound] {name}: {started.name}");
             end = Math.Max(end, Loop.time + started.length);
         }
     }

@@ -159,7 +159,7 @@ namespace UnityEngine.UI
             set
             {
                 if (value != shown)
-                    Console.WriteLine($"[text] {gameObject.name}: {value}");
+                    Console.WriteLine($"[text] {name}: {value}");
                 shown = value;
             }
         }
