@@ -26,7 +26,6 @@ namespace UnityEngine
         public static implicit operator bool(Object obj) => obj != null;
         public override bool Equals(object other) => other is Object obj ? this == obj : other is null && destroyed;
         public override int GetHashCode() => id;
-        public override string ToString() => name;
 
         /// <summary>
         /// Takes effect at the end of the frame.
@@ -37,7 +36,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Loop.Instantiate(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Loop.Instantiate(original, position, rotation, parent);
 
-        public static Object[] FindObjectsOfType(Type type) => Loop.objects.Where(o => o.live).SelectMany(o => o.components).Where(type.IsInstanceOfType).ToArray();
+        public static Object[] FindObjectsOfType(Type type) => Loop.Live<Component>().Where(type.IsInstanceOfType).ToArray();
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
