@@ -125,19 +125,25 @@ namespace UnityEngine
         /// </summary>
         internal static void Wake(GameObject target)
         {
-            foreach (var c in target.components.ToArray())
-                if (!c.awoken && target.live)
-                    Awake(c);
+            WakeOwn(target);
             foreach (var child in target.transform.children.ToArray())
                 Wake(child.gameObject);
         }
 
+        /// <summary>
+        /// Awake for every live object's components, in the order the objects were made.
+        /// </summary>
         internal static void WakeAll()
         {
             foreach (var obj in objects.ToArray())
-                foreach (var c in obj.components.ToArray())
-                    if (!c.awoken && obj.live)
-                        Awake(c);
+                WakeOwn(obj);
+        }
+
+        static void WakeOwn(GameObject target)
+        {
+            foreach (var c in target.components.ToArray())
+                if (!c.awoken && target.live)
+                    Awake(c);
         }
 
         internal static Coroutine StartCoroutine(Component owner, IEnumerator routine)
