@@ -310,7 +310,9 @@ public static class Game
         cannon.highlightMaterial = highlight;
         var sea = Make("Sea", null, 0, -2, 0).AddComponent<Animator>();
         Make("Barrel", null, -6, -2, 3).AddComponent<Buyoancy>().amplitude = 0.3f;
-        Make("Flag", ship, 0, 6, 6).AddComponent<PerlinRotation>();
+        var flag = Make("Flag", ship, 0, 6, 6);
+        flag.transform.rotation = Quaternion.LookRotation(Vector3.right, Vector3.up);
+        flag.AddComponent<PerlinRotation>();
 
         var gameManager = Make("GameManager", null, 0, 0, 0).AddComponent<GameManager>();
         gameManager.audioMixer = mixer;

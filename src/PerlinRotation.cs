@@ -24,6 +24,6 @@ public class PerlinRotation : MonoBehaviour
 
 		// PerlinNoise returns about 0 to 1; mapped to about -1 to 1, then scaled: amplitude 20
 		// gives about -20 to 20 degrees.
-		transform.rotation = Quaternion.AngleAxis((Mathf.PerlinNoise(Time.time * speed, 0) - 0.5f) * 2 * amplitude, Vector3.forward) * startRotation;
+		transform.rotation = startRotation * Quaternion.AngleAxis((Mathf.PerlinNoise(Time.time * speed, 0) - 0.5f) * 2 * amplitude, Vector3.forward);
 	}
 }

@@ -340,6 +340,7 @@ public class JobTests : SceneTest
             Run("wait 0.2");
             heights.Add(barrel.position.y);
             tilts.Add(Vector3.Distance(flag.rotation * Vector3.up, Vector3.up));
+            Assert.True(Vector3.Distance(flag.rotation * Vector3.forward, Vector3.right) < 0.001f);
         }
         Assert.InRange(heights.Min(), -2.3f, -2.1f);
         Assert.InRange(heights.Max(), -1.9f, -1.7f);
