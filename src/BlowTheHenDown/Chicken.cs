@@ -194,7 +194,7 @@ namespace BlowTheHenDown
                 Vector3 pos = transform.position - transform.forward * 0.3f;
                 Quaternion rot = Quaternion.AngleAxis(Random.Range(-180, 180), Vector3.up);
 
-                Transform spawn = Instantiate(eggPrefab, pos, rot).GetComponent<Transform>();
+                Instantiate(eggPrefab, pos, rot);
                 animator.SetTrigger("Spawn");
                 coolDownTimer = COOL_DOWN_TIME;
             }
