@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/JOBS.md, in its order.
+/// One test for each thing the game lets the player do or does on its own, in play order.
 /// </summary>
 public class JobTests : SceneTest
 {
